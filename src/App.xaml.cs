@@ -7,6 +7,7 @@ using Application = Xamarin.Forms.Application;
 
 using MeldeVik.Helper;
 using MeldeVik.Models;
+using MeldeVik.Models.Repository;
 using MeldeVik.Views;
 
 namespace MeldeVik

@@ -12,7 +12,11 @@ namespace MeldeVik.Models
 {
     public static class Cliente
     {
-        const string ruta1 = "https://servicios.escuela.example/cgi-bin/sie.pl?";
+        /// <summary>
+        /// The school server's address, from the setting SIE_SERVIDOR; the production one by default.
+        /// </summary>
+        public static string Servidor => (Environment.GetEnvironmentVariable("SIE_SERVIDOR") ?? "https://servicios.escuela.example").TrimEnd('/');
+        static string ruta1 => Servidor + "/cgi-bin/sie.pl?";
         /// <summary>
         /// The order matters: the photo URL needs ClaveUsuario. A failure at any step skips Save,
         /// so the stored data stays as it was. The error is only shown as a toast.

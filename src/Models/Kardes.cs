@@ -49,7 +49,7 @@ namespace MeldeVik.Models
         public string Ruta { get {
                 // Substring(0, 2) throws when ClaveUsuario is null or shorter than two characters;
                 // for a key like "19A123" the folder is "19".
-                return $"https://servicios.escuela.example/fotos/AL/{ClaveUsuario.Substring(0, 2)}/{ClaveUsuario}.JPG";
+                return $"{Cliente.Servidor}/fotos/AL/{ClaveUsuario.Substring(0, 2)}/{ClaveUsuario}.JPG";
             } }
 
         [JsonIgnore]

@@ -1,4 +1,4 @@
-using MeldeVik.Helpers;
+using MeldeVik.Helper;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
