@@ -19,9 +19,10 @@ namespace MeldeVik.Models
         static string ruta1 => Servidor + "/cgi-bin/sie.pl?";
         /// <summary>
         /// The order matters: the photo URL needs ClaveUsuario. A failure at any step skips Save,
-        /// so the stored data stays as it was. The error is only shown as a toast.
+        /// so the stored data stays as it was. The error is only shown as a toast, and the result
+        /// is false.
         /// </summary>
-        public async static Task DescargarDatos()
+        public async static Task<bool> DescargarDatos()
         {
             if (App.AlumnoData != null)
             {
@@ -40,12 +41,14 @@ namespace MeldeVik.Models
                     calendarioRepository.RegistrarAcceso(App.AlumnoData.Alumno);
 
                     App.AlumnoData.Save();
+                    return true;
                 }
                 catch (Exception ex)
                 {
                     App.Toast.Show(ex.Message);
                 }
             }
+            return false;
         }
 
         public static void DescargarDatosBackground()

@@ -28,7 +28,16 @@ namespace MeldeVik.ViewModels
         CalendarioView cv;
         CalificacionesView calv;
         HorarioView hv;
-        public Usuario Alumno { get; set; }
+        Usuario alumno;
+        public Usuario Alumno
+        {
+            get => alumno;
+            set
+            {
+                alumno = value;
+                OnPropertyChanged();
+            }
+        }
 
         List<FechaCalendario> calendario;
         public List<FechaCalendario> Calendario
@@ -179,18 +188,21 @@ namespace MeldeVik.ViewModels
             });
         }
         /// <summary>
-        /// Runs off the UI thread. Toasts are marshalled back through Show, and the Calendario
-        /// setter raises its change notification from this background thread.
+        /// Runs off the UI thread. Toasts are marshalled back through Show, and the Alumno and
+        /// Calendario setters raise their change notifications from this background thread.
         /// </summary>
         void Actualizar()
         {
             Task.Run(async () =>
             {
                 Show("Actualizando datos, por favor espere...");
-                await Cliente.DescargarDatos();
+                bool actualizado = await Cliente.DescargarDatos();
                 Alumno = App.AlumnoData.Alumno;
                 Calendario = App.Calendario;
-                Show("Datos actualizados");
+                if (actualizado)
+                {
+                    Show("Datos actualizados");
+                }
             });
         }
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using MeldeVik.Models.Repository;
 using MeldeVik.Views;
@@ -99,20 +100,32 @@ namespace MeldeVik.Tests
             IngresarBien();
             Telefono.Pantalla.Tocar(Pantalla, "Historial académico");
             var fila = Alumno("19A001").Kardex[0];
+            var dato = Alumno("19A001").Generales[0];
             try
             {
                 fila.Calificacion = "97";
+                dato.Valor = "ANA SOFÍA HERNÁNDEZ DE LA O";
                 Pantalla.Navigation.PopAsync(false);
                 Telefono.Pantalla.Tocar(Pantalla, "Actualizar");
                 Esperar(() => Avisado("Datos actualizados"));
                 Assert.True(Avisado("Actualizando datos, por favor espere..."));
+                Assert.Contains("ANA SOFÍA HERNÁNDEZ DE LA O", Texto);
                 Telefono.Pantalla.Tocar(Pantalla, "Historial académico");
                 Assert.Contains("ACF0901 | Cálculo Diferencial | 97", Texto);
                 Assert.Equal("97", AlumnosRepository.Load().Kardex[0].Promedio);
+
+                // Without network the refresh fails with its toast, and is not told as done.
+                Environment.SetEnvironmentVariable("TELEFONO_RED", "ninguna");
+                Pantalla.Navigation.PopAsync(false);
+                Telefono.Pantalla.Tocar(Pantalla, "Actualizar");
+                Esperar(() => Avisado("No cuentas con conexión a Internet"));
+                Thread.Sleep(200);
+                Assert.Single(Telefono.Plataforma.Aviso.Mensajes, "Datos actualizados");
             }
             finally
             {
                 fila.Calificacion = "95";
+                dato.Valor = "ANA SOFÍA HERNÁNDEZ GARCÍA";
             }
         }
     }
