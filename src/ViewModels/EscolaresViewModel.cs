@@ -100,15 +100,14 @@ namespace MeldeVik.ViewModels
             Horario.Clear();
             if (App.AlumnoData.Alumno.Horario.Count > 0)
             {
-                IEnumerable<Materias> enumerable = App.AlumnoData.Alumno.Horario.Select((x) => x);
+                IEnumerable<Materias> materiasAlumno = App.AlumnoData.Alumno.Horario.Select((x) => x);
                 // DayOfWeek values 1..6 are Monday..Saturday, so Sunday is never listed.
                 for (int i = 1; i <= 6; i++)
                 {
-                    var day = Enum.GetName(typeof(DayOfWeek), i);
                     // Spanish day name, e.g. "miércoles". The switch below matches on these exact
                     // lowercase strings.
-                    string nombreDia = CultureInfo.CreateSpecificCulture("es-MX").DateTimeFormat.GetDayName((DayOfWeek)Enum.Parse(typeof(DayOfWeek), day));
-                    if (enumerable != null)
+                    string nombreDia = CultureInfo.CreateSpecificCulture("es-MX").DateTimeFormat.GetDayName((DayOfWeek)i);
+                    if (materiasAlumno != null)
                     {
                         // Abbreviated label, e.g. "miércoles" becomes "MIÉ.".
                         Dia dia = new Dia
@@ -116,7 +115,7 @@ namespace MeldeVik.ViewModels
                             NombreDia = nombreDia.ToUpper().Substring(0, 3) + "."
                         };
                         dia.HorasMaterias = new List<Hora>();
-                        foreach (Materias materias in enumerable)
+                        foreach (Materias materias in materiasAlumno)
                         {
                             Hora horas = new Hora
                             {
@@ -159,8 +158,7 @@ namespace MeldeVik.ViewModels
                             // Sorts by the leading two-digit hour, e.g. "09..." sorts as 9. If any
                             // entry is shorter or not numeric, the exception is swallowed and the
                             // day keeps its original order.
-                            List<Hora> sinOrdenar = dia.HorasMaterias.OrderBy(x => int.Parse(x.Horas.Substring(0, 2))).ToList();
-                            dia.HorasMaterias = sinOrdenar;
+                            dia.HorasMaterias = dia.HorasMaterias.OrderBy(x => int.Parse(x.Horas.Substring(0, 2))).ToList();
                         }
                         catch (Exception)
                         {
