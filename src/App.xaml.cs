@@ -53,7 +53,7 @@ namespace MeldeVik
 						// always refreshes.
 						if ((DateTime.Now - Actualizacion).TotalHours > 6)
                         {
-							Models.Cliente.DescargarDatosBackground();
+							Cliente.DescargarDatosBackground();
 							Preferences.Set("Actualizacion", DateTime.Now);
 						}
 					}

@@ -15,10 +15,7 @@ namespace MeldeVik.Helper
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Verifica si el valor es null o vacío, devuelve false en ese caso
-            bool state = !string.IsNullOrEmpty(value as string);
-
-            // Retorna el booleano correspondiente
-            return state;
+            return !string.IsNullOrEmpty(value as string);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
